@@ -131,10 +131,9 @@ public class FieldTests
     public void KeyboardGivesWOverSAndAOverD(string keys, int move, int turn)
     {
         var actions = new ActionBuffers(new int[2]);
-        var bot = Started().Bot("red1");
-        foreach (var key in keys)
-            Input.held.Add(Enum.Parse<KeyCode>(key.ToString()));
-        bot.Heuristic(in actions);
+        var field = Started();
+        field.Step(keys);
+        field.Bot("red1").Heuristic(in actions);
         Assert.Equal(new[] { move, turn }, actions.DiscreteActions);
     }
 
