@@ -53,7 +53,7 @@ public class SoccerBotAgent : Agent
         // The ball is stopped so the previous play's motion does not carry over.
         ball_rb.velocity=Vector3.zero;
         ball_rb.angularVelocity=Vector3.zero;
-        ball_rb.AddForce(ball_rb.GetAccumulatedForce());
+        ball_rb.AddForce(-ball_rb.GetAccumulatedForce());
     }
     /// <summary>
     /// Puts the bot back at its start pose without touching the ball.

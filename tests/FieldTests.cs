@@ -102,6 +102,7 @@ public class FieldTests
         var ball = field.objects["ball"];
         ball.transform.localPosition = new Vector3(5, 5, 5);
         ball.GetComponent<Rigidbody>().velocity = new Vector3(1, 1, 1);
+        ball.GetComponent<Rigidbody>().AddForce(new Vector3(1, 1, 1));
         field.objects["red1"].transform.localPosition = new Vector3(9, 9, 9);
         field.Step("");
         AllAtStart(field);
