@@ -94,35 +94,35 @@ public class SoccerBotAgent : Agent
         // bot never moves.
         agent_rb.AddForce(transform.forward *Time.deltaTime * move_forward * agent_vel);
         // Turn rate is angular_vel degrees per second, applied only about the vertical axis.
-        Quaternion quater = Quaternion.Euler(0f, rotate * angular_vel*Time.deltaTime, 0f);
-        agent_rb.MoveRotation(agent_rb.rotation * quater);
+        Quaternion turn = Quaternion.Euler(0f, rotate * angular_vel*Time.deltaTime, 0f);
+        agent_rb.MoveRotation(agent_rb.rotation * turn);
     }
 
     public override void Heuristic(in ActionBuffers actionsOut)
     {
-        var discreteActionsOut1 = actionsOut.DiscreteActions;
-        int act1 = 0;
-        int act2 = 0;
+        var discreteActionsOut = actionsOut.DiscreteActions;
+        int moveAction = 0;
+        int turnAction = 0;
         // W takes priority over S and A over D when both are held, which matches the action
         // numbering above.
         if (Input.GetKey(KeyCode.W))
         {
-            act1 = 1;
+            moveAction = 1;
         }
         else if (Input.GetKey(KeyCode.S))
         {
-            act1 = 2;
+            moveAction = 2;
         }
         if (Input.GetKey(KeyCode.A))
         {
-            act2 = 1;
+            turnAction = 1;
         }
         else if (Input.GetKey(KeyCode.D))
         {
-            act2 = 2;
+            turnAction = 2;
         }
-        discreteActionsOut1[0] = act1;
-        discreteActionsOut1[1] = act2;
+        discreteActionsOut[0] = moveAction;
+        discreteActionsOut[1] = turnAction;
     }
 
 
