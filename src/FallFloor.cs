@@ -15,19 +15,19 @@ public class FallFloor : MonoBehaviour
     /// Any of the ball or either watched bot entering this trigger restarts both bots' positions
     /// and the ball.
     /// </summary>
-    void OnTriggerEnter(Collider collision){
-        if(collision.gameObject==ball)        {
+    void OnTriggerEnter(Collider other){
+        if(other.gameObject==ball)        {
             Debug.Log("FALL");
             botRed.ResetEnv();
             botBlue.ResetEnv();
         }
-        else if(collision.gameObject==botRed.gameObject){
+        else if(other.gameObject==botRed.gameObject){
             Debug.Log("FALL");
             botRed.ResetEnv();
             botBlue.ResetEnv();
 
         }
-        else if(collision.gameObject==botBlue.gameObject){
+        else if(other.gameObject==botBlue.gameObject){
             Debug.Log("FALL");
             botRed.ResetEnv();
             botBlue.ResetEnv();
