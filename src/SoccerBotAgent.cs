@@ -46,7 +46,7 @@ public class SoccerBotAgent : Agent
         transform.localPosition =init_agent_pos;
         // The ball restarts up to 1 unit to either side of its start point, so openings vary
         // between episodes.
-        ballTransform.localPosition = init_ball_pos+new Vector3(UnityEngine.Random.Range(-1.0f,1.0f), -0.0f, 0.0f);
+        ballTransform.localPosition = init_ball_pos+new Vector3(UnityEngine.Random.Range(-1.0f,1.0f), 0.0f, 0.0f);
         transform.localRotation = Quaternion.Euler(init_agent_angle.x,init_agent_angle.y,init_agent_angle.z);
         balltouch=0.0f;
         dir_to_ball = ballTransform.localPosition - transform.localPosition;
@@ -140,8 +140,8 @@ public class SoccerBotAgent : Agent
     // Update is called once per frame
     void Update()
     {
-        dir_to_ball = (ballTransform.localPosition - transform.localPosition);
-        dir_to_goal = (goalTransform.localPosition - ballTransform.localPosition);
+        dir_to_ball = ballTransform.localPosition - transform.localPosition;
+        dir_to_goal = goalTransform.localPosition - ballTransform.localPosition;
         // Only the bot is put back upright here; the ball and episode continue.
         if(transform.up.y<-0.8f){
             UnflipAndReset();
